@@ -1,0 +1,236 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using Xunit;
+
+namespace RDPManager.Tests
+{
+    public class TrayTests
+    {
+        const string Config = @"<RDPManager ScreenMode=""2"" DesktopWidth=""1280"" DesktopHeight=""1024"" SessionBpp=""24"" ServerPort=""3389"" NumRecent=""2"">
+  <RDPConnection DisplayName=""Web"" MachineName=""web.lan"" />
+  <RDPConnection DisplayName=""Db"" MachineName=""db.lan:3390"" DesktopWidth=""800"" />
+  <RDPConnection DisplayName=""Tool"" CmdLine=""sh"" CmdArgs=""-c ~echo ran &gt; tool.out~"" />
+  <RDPMultiConnection DisplayName=""Both"" MachineNames=""Web;Db"" />
+  <Group DisplayName=""Lab"">
+    <RDPConnection DisplayName=""Lab1"" MachineName=""lab1"" />
+  </Group>
+  <RDPMultiConnection DisplayName=""All Lab"" GroupName=""Lab"" />
+</RDPManager>";
+
+        static Machine Named(string name) => RdpManager.Machines.Values.Single(m => m.DisplayName == name);
+
+        static Dictionary<string, string> Connect(Machine mach)
+        {
+            // Opening the written .rdp file is left to the desktop, which Mono cannot reach.
+            try { Priv.CallStatic(typeof(RdpManager), "Connect", mach); } catch (Exception) { }
+            string file = Path.Combine(RdpManager.DataPath, mach.DisplayName + ".rdp");
+            return File.ReadAllLines(file).ToDictionary(l => l.Substring(0, l.LastIndexOf(':')), l => l.Substring(l.LastIndexOf(':') + 1));
+        }
+
+        static string Decode(string hex)
+        {
+            byte[] bytes = Enumerable.Range(0, hex.Length / 2).Select(i => Convert.ToByte(hex.Substring(i * 2, 2), 16)).ToArray();
+            return Encoding.Unicode.GetString(ProtectedData.Unprotect(bytes, null, DataProtectionScope.CurrentUser));
+        }
+
+        [Fact]
+        public void LoadFileFillsDefaultsMachinesAndMenu()
+        {
+            Tray.Reset();
+            Menu.MenuItemCollection menu = Tray.Load(Config);
+
+            Assert.Equal("2", RdpManager.DefMachine.ScreenMode);
+            Assert.Equal("1280", RdpManager.DefMachine.DesktopWidth);
+            Assert.Equal(2, RdpManager.RecentMaxCount);
+            Assert.Equal("db.lan", Named("Db").MachineName);
+            Assert.Equal("3390", Named("Db").ServerPort);
+            Assert.Equal("-c \"echo ran > tool.out\"", Named("Tool").CmdArgs);
+            Assert.Equal(new[] { "Web", "Db", "Tool", "Both", "Lab", "All Lab" }, menu.Cast<MenuItem>().Select(i => i.Text));
+            Assert.Equal(new List<string> { "Web", "Db" }, menu[3].Tag);
+            Assert.Equal("Lab", menu[5].Tag);
+            Assert.Equal("Lab1", menu[4].MenuItems[0].Text);
+        }
+
+        [Fact]
+        public void ConnectWritesRdpFileFromDefaultsAndCredentials()
+        {
+            Tray.Reset();
+            Tray.Load(Config);
+            RdpManager.CurCredentials["Db"] = new Credentials { UserName = "dbadmin", Password = RdpManager.GetEncodedPassword("s3cret"), Domain = "LAN" };
+
+            Dictionary<string, string> db = Connect(Named("Db"));
+            Assert.Equal("db.lan", db["full address:s"]);
+            Assert.Equal("3390", db["server port:i"]);
+            Assert.Equal("800", db["desktopwidth:i"]);
+            Assert.Equal("1024", db["desktopheight:i"]);
+            Assert.Equal("2", db["screen mode id:i"]);
+            Assert.Equal("dbadmin", db["username:s"]);
+            Assert.Equal("LAN", db["domain:s"]);
+            Assert.Equal("s3cret", Decode(db["password 51:b"]));
+
+            Dictionary<string, string> web = Connect(Named("Web"));
+            Assert.Equal("3389", web["server port:i"]);
+            Assert.Equal("Administrator", web["username:s"]);
+            Assert.Equal("Password", Decode(web["password 51:b"]));
+            Assert.False(web.ContainsKey("domain:s"));
+        }
+
+        [Fact]
+        public void ConnectRunsCmdLineAndCountsUse()
+        {
+            string dir = Tray.Reset();
+            Tray.Load(Config);
+            string cwd = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = dir;
+            try
+            {
+                Priv.CallStatic(typeof(RdpManager), "Connect", Named("Tool"));
+                for (int i = 0; i < 50 && !File.Exists(Path.Combine(dir, "tool.out")); i++) System.Threading.Thread.Sleep(100);
+            }
+            finally { Environment.CurrentDirectory = cwd; }
+            Assert.Equal("ran", File.ReadAllText(Path.Combine(dir, "tool.out")).Trim());
+            Assert.False(File.Exists(Path.Combine(dir, "Tool.rdp")));
+            Assert.Equal(1, RdpManager.MostedUsedMachines[Named("Tool").GetHashCode()]);
+        }
+
+        [Fact]
+        public void RecentKeepsTheNewestAndSkipsMostUsed()
+        {
+            Tray.Reset();
+            Tray.Load(Config);
+            RdpManager.MUMaxCount = 1;
+            RdpManager.MostedUsedMachines[Named("Web").GetHashCode()] = 5;
+            RdpManager.MostedUsedMachines[Named("Db").GetHashCode()] = 1;
+
+            Machine[] machs = new[] { "Web", "Db", "Tool", "Lab1" }.Select(Named).ToArray();
+            Assert.True(RdpManager.TestMUs(machs[0]));
+            Assert.False(RdpManager.TestMUs(machs[1]));
+
+            // Web is the most used, so it stays out of the recent list; NumRecent="2" keeps two.
+            foreach (Machine mach in machs)
+                Priv.CallStatic(typeof(RdpManager), "AddToRecent", mach, false);
+            Assert.Equal(new[] { "Tool", "Lab1" }, RdpManager.RecentMachines.Values.Select(m => m.DisplayName));
+            RdpManager.RecentMachines = null;
+            RdpManager.LoadRecent();
+            Assert.Equal(new[] { "Tool", "Lab1" }, RdpManager.RecentMachines.Values.Select(m => m.DisplayName));
+        }
+
+        [Fact]
+        public void PasswordsFileRoundTripsAndGainsDefault()
+        {
+            string dir = Tray.Reset();
+            RdpManager.CurCredentials["Db"] = new Credentials { UserName = "dbadmin", Password = "AB12", Domain = "LAN" };
+            RdpManager.SaveCreds();
+            RdpManager.CurCredentials = null;
+            RdpManager.LoadCreds();
+            Assert.Equal("dbadmin", RdpManager.CurCredentials["Db"].UserName);
+            Assert.Equal("AB12", RdpManager.CurCredentials["Db"].Password);
+            Assert.Equal("LAN", RdpManager.CurCredentials["Db"].Domain);
+
+            // An older file without a Default entry gets one.
+            RdpManager.CurCredentials.Remove("Default");
+            RdpManager.SaveCreds();
+            RdpManager.LoadCreds();
+            Assert.Equal("Administrator", RdpManager.DefaultCred.UserName);
+        }
+
+        [Fact]
+        public void ManualConnectMachinesFileRoundTrips()
+        {
+            Tray.Reset();
+            Machine saved = new Machine();
+            saved.MachineName = "manual.lan";
+            saved.ServerPort = "3391";
+            saved.ManualCred.UserName = "me";
+            using (dlgManualConnect dlg = new dlgManualConnect())
+            {
+                Priv.Call(dlg, "LoadList");
+                Priv.Get<Dictionary<string, Machine>>(dlg, "savedMachines")["manual.lan"] = saved;
+                dlg.SaveList();
+            }
+            using (dlgManualConnect dlg = new dlgManualConnect())
+            {
+                Priv.Call(dlg, "LoadList");
+                Machine back = Priv.Get<Dictionary<string, Machine>>(dlg, "savedMachines")["manual.lan"];
+                Assert.Equal("3391", back.ServerPort);
+                Assert.Equal("me", back.ManualCred.UserName);
+                Assert.Equal("manual.lan", Priv.Get<ComboBox>(dlg, "cbInput").Items[0]);
+            }
+        }
+
+        [Fact]
+        public void AddToRegistryWritesEachMachineButDefault()
+        {
+            Tray.Reset();
+            Tray.Load(Config);
+            const string keyName = @"SOFTWARE\Microsoft\Terminal Server Client\LocalDevices";
+            Registry.CurrentUser.DeleteSubKeyTree(keyName, false);
+            using (frmAbout about = new frmAbout())
+            using (MessageBoxAnswerer answers = new MessageBoxAnswerer(DialogResult.Yes, DialogResult.OK))
+            {
+                Priv.Call(about, "btnAddtoRegistry_Click", null, EventArgs.Empty);
+                Assert.Equal("Registry Import Done", answers.Captions.Last());
+            }
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(keyName))
+            {
+                Assert.Equal(0xff, key.GetValue("db.lan"));
+                Assert.Equal(0xff, key.GetValue("web.lan"));
+                Assert.Null(key.GetValue("Default"));
+            }
+        }
+
+        [Fact]
+        public void ManagePasswordsRules()
+        {
+            Tray.Reset();
+            Tray.Load(Config);
+            using (frmPassManage form = new frmPassManage())
+            {
+                form.Show();
+                ListBox list = Priv.Get<ListBox>(form, "lbMachines");
+                TextBox user = Priv.Get<TextBox>(form, "txtUserName");
+                TextBox pass = Priv.Get<TextBox>(form, "txtPassword");
+                TextBox domain = Priv.Get<TextBox>(form, "txtDomain");
+                Assert.True(pass.UseSystemPasswordChar);
+                Assert.Equal("Default", list.Items[0]);
+                Assert.Contains("Lab1", list.Items.Cast<string>());
+                Assert.Equal("(Password)", pass.Text);
+
+                list.SelectedItem = "Db";
+                Assert.Equal("", user.Text);
+                using (MessageBoxAnswerer answers = new MessageBoxAnswerer())
+                {
+                    Priv.Click(form, "btnSave");
+                    Assert.Single(answers.Captions);
+                }
+                Assert.False(RdpManager.CurCredentials.ContainsKey("Db"));
+
+                user.Text = "dbadmin"; pass.Text = "s3cret"; domain.Text = "LAN";
+                Priv.Click(form, "btnSave");
+                string stored = RdpManager.CurCredentials["Db"].Password;
+                Assert.Equal("s3cret", Encoding.Unicode.GetString(ProtectedData.Unprotect(
+                    Enumerable.Range(0, stored.Length / 2).Select(i => Convert.ToByte(stored.Substring(i * 2, 2), 16)).ToArray(), null, DataProtectionScope.CurrentUser)));
+
+                list.SelectedItem = "Web";
+                list.SelectedItem = "Db";
+                Assert.Equal("(Password)", pass.Text);
+                domain.Text = "LAN2";
+                Priv.Click(form, "btnSave");
+                Assert.Equal(stored, RdpManager.CurCredentials["Db"].Password);
+                Assert.Equal("LAN2", RdpManager.CurCredentials["Db"].Domain);
+
+                Priv.Click(form, "btnRemove");
+                Assert.False(RdpManager.CurCredentials.ContainsKey("Db"));
+                list.SelectedItem = "Default";
+                Priv.Click(form, "btnRemove");
+                Assert.True(RdpManager.CurCredentials.ContainsKey("Default"));
+            }
+        }
+    }
+}

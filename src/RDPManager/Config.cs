@@ -180,7 +180,8 @@ namespace RdpManager
                 // The MAC must give exactly 12 hex digits once separators are removed. Bad hex
                 // throws, which is caught and reported as false.
                 if (macAddress.Length != 12) return false;
-                var macBytes = Convert.FromHexString(macAddress);
+                var macBytes = new byte[6];
+                for (int i = 0; i < 6; i++) macBytes[i] = Convert.ToByte(macAddress.Substring(i * 2, 2), 16);
                 // Magic packet: 6 bytes of 0xFF, then the MAC repeated 16 times, for 6 + 16 × 6 =
                 // 102 bytes.
                 var packet = new byte[102];
@@ -200,7 +201,8 @@ namespace RdpManager
             {
                 var psi = new ProcessStartInfo(file)
                 { WindowStyle = ProcessWindowStyle.Hidden, CreateNoWindow = true, UseShellExecute = false };
-                foreach (var arg in args) psi.ArgumentList.Add(arg);
+                // Each argument is quoted, so a value with spaces stays one argument.
+                psi.Arguments = "\"" + string.Join("\" \"", args) + "\"";
                 using var p = Process.Start(psi);
                 p?.WaitForExit(5000);
             }
@@ -216,15 +218,11 @@ namespace RdpManager
                     var sshPsi = new ProcessStartInfo
                     {
                         FileName = "ssh",
-                        UseShellExecute = true
+                        UseShellExecute = true,
+                        // accept-new stores an unknown host key on first contact but still refuses
+                        // one that has changed.
+                        Arguments = $"-o StrictHostKeyChecking=accept-new \"{conn.Username}@{conn.Host}\" -p {conn.Port}"
                     };
-                    sshPsi.ArgumentList.Add("-o");
-                    // accept-new stores an unknown host key on first contact but still refuses one
-                    // that has changed.
-                    sshPsi.ArgumentList.Add("StrictHostKeyChecking=accept-new");
-                    sshPsi.ArgumentList.Add($"{conn.Username}@{conn.Host}");
-                    sshPsi.ArgumentList.Add("-p");
-                    sshPsi.ArgumentList.Add($"{conn.Port}");
                     Process.Start(sshPsi);
                     return true;
                 }
@@ -257,8 +255,7 @@ namespace RdpManager
                 if (!string.IsNullOrEmpty(conn.Domain)) lines.Add("domain:s:" + conn.Domain);
                 File.WriteAllText(rdpFile, string.Join("\r\n", lines));
 
-                var psi = new ProcessStartInfo { FileName = "mstsc", UseShellExecute = true };
-                psi.ArgumentList.Add(rdpFile);
+                var psi = new ProcessStartInfo { FileName = "mstsc", UseShellExecute = true, Arguments = "\"" + rdpFile + "\"" };
                 Process.Start(psi);
                 return true;
             }

@@ -12,25 +12,57 @@ namespace RdpManager
         {
             Id = Guid.NewGuid().ToString();
             Name = String.Empty;
-            Computer = String.Empty;
+            Host = String.Empty;
             Username = String.Empty;
-            EncryptedPassword = String.Empty;
+            CipherPwd = String.Empty;
             GroupId = String.Empty;
             // 3389 is the standard RDP port, used until the user sets another.
             Port = 3389;
-            Notes = String.Empty;
+            Desc = String.Empty;
+            Group = String.Empty;
+            Password = String.Empty;
+            Domain = String.Empty;
+            MAC = String.Empty;
+            ConnectionType = "RDP";
         }
 
         public string Id { get; set; }
         public string Name { get; set; }
-        public string Computer { get; set; }
+        public string Host { get; set; }
         public string Username { get; set; }
-        public string EncryptedPassword { get; set; }
+        public string CipherPwd { get; set; }
         public string GroupId { get; set; }
         public Int32 Port { get; set; }
-        public string Notes { get; set; }
+        public string Desc { get; set; }
         public Int32 SortOrder { get; set; }
         public Int32 Mark { get; set; }
+
+        /// <summary>The group's name, which the list is filtered on.</summary>
+        public string Group { get; set; }
+        /// <summary>Plain text, held in memory until saving moves it into CipherPwd.</summary>
+        public string Password { get; set; }
+        public string Domain { get; set; }
+        public string MAC { get; set; }
+        /// <summary>"RDP" or "SSH".</summary>
+        public string ConnectionType { get; set; }
+        public DateTime CreatedAt { get; set; }
+        public DateTime UpdatedAt { get; set; }
+
+        /// <summary>The mark shown before the name: a screen for RDP, a penguin for SSH.</summary>
+        public string TypeIcon
+        {
+            get { return ConnectionType == "SSH" ? "🐧" : "🖥️"; }
+        }
+
+        public string HostPort
+        {
+            get { return Host + ":" + Port; }
+        }
+
+        public bool HasPassword
+        {
+            get { return !String.IsNullOrEmpty(Password) || !String.IsNullOrEmpty(CipherPwd); }
+        }
 
         /// <summary>
         /// Copies every field but gives the copy its own Id, so original and copy never share one

@@ -3,6 +3,7 @@
 # namespace of their own (loopback only), with a throwaway HOME.
 set -eu
 cd "$(dirname "$0")/.."
+dotnet build src/BatchRemote/BatchRemote.csproj -nologo -v q -c Debug
 dotnet build tests/RDPManager.Tests/RDPManager.Tests.csproj -nologo -v q -c Debug
 out=tests/RDPManager.Tests/bin/Debug/net48
 runner=$(ls -d ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48)

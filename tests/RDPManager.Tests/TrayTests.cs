@@ -232,5 +232,50 @@ namespace RDPManager.Tests
                 Assert.True(RdpManager.CurCredentials.ContainsKey("Default"));
             }
         }
+
+        [Fact]
+        public void ConnectionStatsListMostUsedFirstAndReset()
+        {
+            Tray.Reset();
+            Tray.Load(Config);
+            RdpManager.MostedUsedMachines[Named("Web").GetHashCode()] = 2;
+            RdpManager.MostedUsedMachines[Named("Db").GetHashCode()] = 7;
+            RdpManager.MostedUsedMachines[12345] = 9;
+            using (frmDisplayMUs form = new frmDisplayMUs())
+            {
+                form.Show();
+                ListView list = Priv.Get<ListView>(form, "lvMUs");
+                Assert.Equal(new[] { "Db:7", "Web:2" }, list.Items.Cast<ListViewItem>().Select(i => i.Text + ":" + i.SubItems[1].Text));
+                Priv.Click(form, "btnReset");
+                Assert.Empty(list.Items);
+                Assert.Empty(RdpManager.MostedUsedMachines);
+            }
+        }
+
+        [Fact]
+        public void VersionCheckShowsNewerVersion()
+        {
+            // tests/run.sh maps the update host to loopback; this serves the stand-in file there.
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(dir, "stubs"))) dir = Path.GetDirectoryName(dir);
+            byte[] xml = File.ReadAllBytes(Path.Combine(dir, "stubs", "updates", "Version.xml"));
+            System.Net.HttpListener http = new System.Net.HttpListener();
+            http.Prefixes.Add(RdpManager.VersionXmlLoc.Replace("Version.xml", ""));
+            http.Start();
+            http.BeginGetContext(ar =>
+            {
+                System.Net.HttpListenerContext ctx = http.EndGetContext(ar);
+                ctx.Response.OutputStream.Write(xml, 0, xml.Length);
+                ctx.Response.Close();
+            }, null);
+            try
+            {
+                Priv.CallStatic(typeof(RdpManager), "VersionCheck");
+                frmVersionChk shown = Application.OpenForms.OfType<frmVersionChk>().Single();
+                Assert.Equal(("1.653", "1.700", "http://updates.example/RDPManager-1.700.zip"), (shown.OldVer, shown.NewVer, shown.DownloadURL));
+                shown.Close();
+            }
+            finally { http.Close(); }
+        }
     }
 }

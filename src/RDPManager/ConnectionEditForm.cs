@@ -32,7 +32,7 @@ namespace RdpManager
         private void InitializeComponent()
         {
             Text = _conn == null ? "➕ 添加连接" : "✏️ 编辑连接";
-            ClientSize = new Size(380, 390);
+            ClientSize = new Size(380, 400);
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = MinimizeBox = false;
             StartPosition = FormStartPosition.CenterParent;
@@ -66,9 +66,9 @@ namespace RdpManager
             if (_conn != null && _conn.HasPassword)
                 Controls.Add(new Label { Text = "留空则保留原密码", ForeColor = Color.Gray, Location = new Point(90, y), AutoSize = true });
 
-            var btnOK = new Button { Text = "确定", Location = new Point(200, y + 28), Width = 75 };
+            var btnOK = new Button { Text = "确定", Location = new Point(200, y + 28), Size = new Size(75, 30) };
             btnOK.Click += (_, _) => Confirm();
-            var btnCancel = new Button { Text = "取消", Location = new Point(285, y + 28), Width = 75, DialogResult = DialogResult.Cancel };
+            var btnCancel = new Button { Text = "取消", Location = new Point(285, y + 28), Size = new Size(75, 30), DialogResult = DialogResult.Cancel };
             Controls.Add(btnOK);
             Controls.Add(btnCancel);
             AcceptButton = btnOK;

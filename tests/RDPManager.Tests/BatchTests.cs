@@ -12,7 +12,7 @@ namespace RdpManager.Tests
 {
     public class BatchTests
     {
-        // .. /tests/run.sh starts sshd on 127.0.0.1:2222 with this throwaway user.
+        // tests/run.sh starts sshd on 127.0.0.1:2222 with this throwaway user.
         static ConnectionInfo Ssh(string password) => new ConnectionInfo
         { Name = "local", ConnectionType = "SSH", Host = "127.0.0.1", Port = 2222, Username = "rdptest", Password = password };
 

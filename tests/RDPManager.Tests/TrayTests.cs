@@ -214,8 +214,7 @@ namespace RDPManager.Tests
                 user.Text = "dbadmin"; pass.Text = "s3cret"; domain.Text = "LAN";
                 Priv.Click(form, "btnSave");
                 string stored = RdpManager.CurCredentials["Db"].Password;
-                Assert.Equal("s3cret", Encoding.Unicode.GetString(ProtectedData.Unprotect(
-                    Enumerable.Range(0, stored.Length / 2).Select(i => Convert.ToByte(stored.Substring(i * 2, 2), 16)).ToArray(), null, DataProtectionScope.CurrentUser)));
+                Assert.Equal("s3cret", Decode(stored));
 
                 list.SelectedItem = "Web";
                 list.SelectedItem = "Db";

@@ -12,10 +12,11 @@ namespace RDPManager
 	public class ShellShortcut
 	{
 		private const int INFOTIPSIZE = 1024;
-		private const int MAX_PATH = 260;
 
 		private IShellLinkW link;
 		private string linkPath;
+		private string iconPath = "";
+		private int iconIndex;
 
 		public ShellShortcut(string LinkPath)
 		{
@@ -25,12 +26,6 @@ namespace RDPManager
 
 		public string Description
 		{
-			get
-			{
-				StringBuilder sb = new StringBuilder(INFOTIPSIZE);
-				link.GetDescription(sb, sb.Capacity);
-				return sb.ToString();
-			}
 			set
 			{
 				link.SetDescription(value);
@@ -38,12 +33,6 @@ namespace RDPManager
 		}
 		public string Path
 		{
-			get
-			{
-				StringBuilder sb = new StringBuilder(MAX_PATH);
-				link.GetPath(sb, sb.Capacity, IntPtr.Zero, SLGP_FLAGS.SLGP_UNCPRIORITY);
-				return sb.ToString();
-			}
 			set
 			{
 				link.SetPath(value);
@@ -51,30 +40,18 @@ namespace RDPManager
 		}
 		public string IconPath
 		{
-			get
-			{
-				StringBuilder sb = new StringBuilder(MAX_PATH);
-				int index;
-				link.GetIconLocation(sb, sb.Capacity, out index);
-				return sb.ToString();
-			}
 			set
 			{
-				link.SetIconLocation(value, IconIndex);
+				iconPath = value;
+				link.SetIconLocation(iconPath, iconIndex);
 			}
 		}
 		public int IconIndex
 		{
-			get
-			{
-				StringBuilder sb = new StringBuilder(MAX_PATH);
-				int index;
-				link.GetIconLocation(sb, sb.Capacity, out index);
-				return index;
-			}
 			set
 			{
-				link.SetIconLocation(IconPath, value);
+				iconIndex = value;
+				link.SetIconLocation(iconPath, iconIndex);
 			}
 		}
 		public string Arguments

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 
@@ -100,9 +101,22 @@ namespace RDPManager.Tests
             string file = Path.Combine(RdpManager.DataPath, "RDPManager.xml");
             File.WriteAllText(file, xml);
             RdpManager.ConfigFiles.Add(file);
-            Menu.MenuItemCollection items = new ContextMenu().MenuItems;
-            Priv.CallStatic(typeof(RdpManager), "LoadFile", file, items, RdpManager.Machines);
-            return items;
+            // Into the tray icon's own menu, as Main loads it.
+            Icon.ContextMenu = new ContextMenu();
+            Priv.CallStatic(typeof(RdpManager), "LoadFile", file, Icon.ContextMenu.MenuItems, RdpManager.Machines);
+            return Icon.ContextMenu.MenuItems;
+        }
+
+        public static NotifyIcon Icon => Priv.Get<NotifyIcon>(typeof(RdpManager), null, "_icon");
+
+        /// <summary>Runs the action in the folder and waits for the named files to appear there.</summary>
+        public static void RunAndWait(string dir, Action action, params string[] files)
+        {
+            string cwd = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = dir;
+            try { action(); }
+            finally { Environment.CurrentDirectory = cwd; }
+            for (int i = 0; i < 50 && !files.All(f => File.Exists(Path.Combine(dir, f))); i++) System.Threading.Thread.Sleep(100);
         }
     }
 }

@@ -86,17 +86,48 @@ namespace RDPManager.Tests
         {
             string dir = Tray.Reset();
             Tray.Load(Config);
-            string cwd = Environment.CurrentDirectory;
-            Environment.CurrentDirectory = dir;
-            try
-            {
-                Priv.CallStatic(typeof(RdpManager), "Connect", Named("Tool"));
-                for (int i = 0; i < 50 && !File.Exists(Path.Combine(dir, "tool.out")); i++) System.Threading.Thread.Sleep(100);
-            }
-            finally { Environment.CurrentDirectory = cwd; }
+            Tray.RunAndWait(dir, () => Priv.CallStatic(typeof(RdpManager), "Connect", Named("Tool")), "tool.out");
             Assert.Equal("ran", File.ReadAllText(Path.Combine(dir, "tool.out")).Trim());
             Assert.False(File.Exists(Path.Combine(dir, "Tool.rdp")));
             Assert.Equal(1, RdpManager.MostedUsedMachines[Named("Tool").GetHashCode()]);
+        }
+
+        [Fact]
+        public void MultiConnectRunsEachNamedMachine()
+        {
+            string dir = Tray.Reset();
+            Menu.MenuItemCollection menu = Tray.Load(@"<RDPManager>
+  <RDPConnection DisplayName=""A"" CmdLine=""touch"" CmdArgs=""A.ran"" />
+  <Group DisplayName=""G"">
+    <RDPConnection DisplayName=""B"" CmdLine=""touch"" CmdArgs=""B.ran"" />
+    <RDPConnection DisplayName=""C"" CmdLine=""touch"" CmdArgs=""C.ran"" />
+  </Group>
+  <RDPMultiConnection DisplayName=""A and B"" MachineNames=""A;B"" />
+  <RDPMultiConnection DisplayName=""All G"" GroupName=""G"" />
+</RDPManager>");
+
+            Tray.RunAndWait(dir, () => menu[2].PerformClick(), "A.ran", "B.ran");
+            Assert.Equal(new[] { "A.ran", "B.ran" }, Directory.GetFiles(dir, "*.ran").Select(Path.GetFileName).OrderBy(f => f));
+
+            foreach (string f in Directory.GetFiles(dir, "*.ran")) File.Delete(f);
+            Tray.RunAndWait(dir, () => menu[3].PerformClick(), "B.ran", "C.ran");
+            Assert.Equal(new[] { "B.ran", "C.ran" }, Directory.GetFiles(dir, "*.ran").Select(Path.GetFileName).OrderBy(f => f));
+        }
+
+        [Fact]
+        public void ReloadConfigTakesTheChangedFile()
+        {
+            Tray.Reset();
+            Tray.Load(Config);
+            File.WriteAllText(RdpManager.ConfigFiles[0], Config.Replace(@"DisplayName=""Web"" MachineName=""web.lan""", @"DisplayName=""Mail"" MachineName=""mail.lan"""));
+            RdpManager.reloadConfig();
+
+            Assert.Equal("mail.lan", Named("Mail").MachineName);
+            Assert.DoesNotContain(RdpManager.Machines.Values, m => m.DisplayName == "Web");
+            Menu.MenuItemCollection menu = Tray.Icon.ContextMenu.MenuItems;
+            Assert.Equal(new[] { "-", "Mail", "Db" }, menu.Cast<MenuItem>().Take(3).Select(i => i.Text));
+            Assert.DoesNotContain("Web", menu.Cast<MenuItem>().Select(i => i.Text));
+            Assert.Same(Named("Mail"), RdpManager.Machines[(int)menu[1].Tag]);
         }
 
         [Fact]

@@ -227,7 +227,7 @@ namespace RdpManager
                     return true;
                 }
 
-                var pwd2 = !string.IsNullOrEmpty(conn.Password) ? conn.Password : CryptoHelper.Decrypt(conn.CipherPwd);
+                var pwd2 = conn.GetPlainPassword();
                 if (!string.IsNullOrEmpty(pwd2) && !string.IsNullOrEmpty(conn.Username))
                 {
                     // The old TERMSRV entry is removed first so the new user and password replace

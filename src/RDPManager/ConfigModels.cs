@@ -65,6 +65,15 @@ namespace RdpManager
         }
 
         /// <summary>
+        /// A plain-text password left in memory wins; otherwise the stored cipher is decrypted. An
+        /// empty cipher gives an empty string. A method, so that saving never writes it out.
+        /// </summary>
+        public string GetPlainPassword()
+        {
+            return !String.IsNullOrEmpty(Password) ? Password : CryptoHelper.Decrypt(CipherPwd);
+        }
+
+        /// <summary>
         /// Copies every field but gives the copy its own Id, so original and copy never share one
         /// identity.
         /// </summary>

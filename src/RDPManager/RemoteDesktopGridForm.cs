@@ -57,8 +57,7 @@ namespace RdpManager
                 rdp.UserName = conn.Username;
                 rdp.Domain = conn.Domain;
                 rdp.AdvancedSettings9.RDPPort = conn.Port;
-                rdp.AdvancedSettings9.ClearTextPassword = !string.IsNullOrEmpty(conn.Password)
-                    ? conn.Password : CryptoHelper.Decrypt(conn.CipherPwd);
+                rdp.AdvancedSettings9.ClearTextPassword = conn.GetPlainPassword();
                 try { rdp.Connect(); } catch { }
             }
         }

@@ -74,8 +74,7 @@ namespace RdpManager
         {
             try
             {
-                // The password is taken as SshTerminalForm takes it.
-                string password = !string.IsNullOrEmpty(_conn.Password) ? _conn.Password : CryptoHelper.Decrypt(_conn.CipherPwd);
+                string password = _conn.GetPlainPassword();
                 if (string.IsNullOrEmpty(password)) { SetStatus("❌ 未设置密码", Color.Red); return; }
 
                 SetStatus($"⏳ 连接到 {_conn.Host}:{_conn.Port} ...", Color.Gray);

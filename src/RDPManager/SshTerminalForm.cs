@@ -207,11 +207,8 @@ namespace RdpManager
         {
             try
             {
-                // A plain-text password left in memory wins; otherwise the stored cipher is
-                // decrypted. An empty cipher gives an empty string, which stops the connect here.
-                string password = !string.IsNullOrEmpty(_conn.Password)
-                    ? _conn.Password
-                    : CryptoHelper.Decrypt(_conn.CipherPwd);
+                // An empty password stops the connect here.
+                string password = _conn.GetPlainPassword();
 
                 if (string.IsNullOrEmpty(password))
                 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using AxMSTSCLib;
 using RDPManager.Tests;
@@ -18,8 +17,7 @@ namespace RdpManager.Tests
 
         static void WaitFor(Func<bool> done, int ms = 15000)
         {
-            for (int waited = 0; !done() && waited < ms; waited += 20) { Application.DoEvents(); Thread.Sleep(20); }
-            Assert.True(done(), "timed out");
+            Assert.True(Wait.Until(done, ms), "timed out");
         }
 
         static ConnectionEditForm Edit(ConnectionInfo conn, params (string box, string text)[] input)

@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading;
+using RDPManager.Tests;
 using Xunit;
 
 namespace RdpManager.Tests
@@ -101,8 +101,6 @@ namespace RdpManager.Tests
 
         static List<string> RunWithStubs(ConnectionInfo conn, int expectLines)
         {
-            string dir = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(dir, "stubs"))) dir = Path.GetDirectoryName(dir);
             string tmp = Path.Combine(Path.GetTempPath(), "stubs-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(tmp);
             // ssh is a real program here; the test puts a recorder in its place.
@@ -110,12 +108,12 @@ namespace RdpManager.Tests
             System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(tmp, "ssh")).WaitForExit();
             string log = Path.Combine(tmp, "log");
             string path = Environment.GetEnvironmentVariable("PATH");
-            Environment.SetEnvironmentVariable("PATH", tmp + ":" + Path.Combine(dir, "stubs", "bin") + ":" + path);
+            Environment.SetEnvironmentVariable("PATH", tmp + ":" + Path.Combine(Wait.StubsDir(), "bin") + ":" + path);
             Environment.SetEnvironmentVariable("STUBS_LOG", log);
             try
             {
                 Assert.True(NetworkHelper.ConnectRDP(conn));
-                for (int i = 0; i < 50 && (!File.Exists(log) || File.ReadAllLines(log).Length < expectLines); i++) Thread.Sleep(100);
+                Wait.Until(() => File.Exists(log) && File.ReadAllLines(log).Length >= expectLines, 5000);
                 return File.ReadAllLines(log).ToList();
             }
             finally { Environment.SetEnvironmentVariable("PATH", path); }

@@ -31,6 +31,24 @@ namespace RDPManager.Tests
         public static void Click(object form, string button) => Get<Button>(form, button).PerformClick();
     }
 
+    static class Wait
+    {
+        /// <summary>Pumps this thread's events until done holds or ms have passed; returns done.</summary>
+        public static bool Until(Func<bool> done, int ms)
+        {
+            for (int waited = 0; !done() && waited < ms; waited += 20) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+            return done();
+        }
+
+        /// <summary>The checkout's stubs folder, found upward from the test assembly.</summary>
+        public static string StubsDir()
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(dir, "stubs"))) dir = Path.GetDirectoryName(dir);
+            return Path.Combine(dir, "stubs");
+        }
+    }
+
     /// <summary>
     /// Answers the message boxes that open on this thread, in order, and records their captions.
     /// </summary>
@@ -116,7 +134,7 @@ namespace RDPManager.Tests
             Environment.CurrentDirectory = dir;
             try { action(); }
             finally { Environment.CurrentDirectory = cwd; }
-            for (int i = 0; i < 50 && !files.All(f => File.Exists(Path.Combine(dir, f))); i++) System.Threading.Thread.Sleep(100);
+            Wait.Until(() => files.All(f => File.Exists(Path.Combine(dir, f))), 5000);
         }
     }
 }

@@ -286,9 +286,7 @@ namespace RDPManager.Tests
         public void VersionCheckShowsNewerVersion()
         {
             // tests/run.sh maps the update host to loopback; this serves the stand-in file there.
-            string dir = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(dir, "stubs"))) dir = Path.GetDirectoryName(dir);
-            byte[] xml = File.ReadAllBytes(Path.Combine(dir, "stubs", "updates", "Version.xml"));
+            byte[] xml = File.ReadAllBytes(Path.Combine(Wait.StubsDir(), "updates", "Version.xml"));
             System.Net.HttpListener http = new System.Net.HttpListener();
             http.Prefixes.Add(RdpManager.VersionXmlLoc.Replace("Version.xml", ""));
             http.Start();

@@ -41,6 +41,7 @@ namespace RDPManager
         static dlgManualConnect manualDiag = null;
         static bool deleteOldRDPFiles = true;
         static bool showPasswords = false;
+        static SynchronizationContext uiContext = null;
 
         [STAThread]
         static void Main(String[] args)
@@ -177,7 +178,8 @@ namespace RDPManager
         private static void fsWatcher_Changed(object sender, FileSystemEventArgs e)
         {
             Thread.Sleep(500);
-            reloadConfig();
+            // the watcher raises this on a worker thread; the menu and machines belong to the UI thread
+            uiContext.Post(delegate(object state) { reloadConfig(); }, null);
         }
 
         static void m_Click(Object sender, EventArgs e)
@@ -213,9 +215,9 @@ namespace RDPManager
             if (machines.ContainsKey(machNum))
             {
                 Connect(machines[machNum]);
+                // Connect has counted this use already
                 if(MUs.ContainsKey(machNum))
                 {
-                    MUs[machNum]++;
                     reloadConfig();
                 }
             }
@@ -789,7 +791,9 @@ namespace RDPManager
             machines.Clear();
             machines = newMachList;    //validated config file successfully... load it
 
+            ContextMenu oldMenu = _icon.ContextMenu;
             _icon.ContextMenu = newMenu;
+            oldMenu.Dispose();
 
             AddDefaultMenuItems();
 
@@ -830,7 +834,8 @@ namespace RDPManager
                 }
                 catch
                 {
-                    fs=new FileStream("rdpmanager.rdp", FileMode.Create, FileAccess.Write, FileShare.None);
+                    currentFileName = "rdpmanager.rdp";
+                    fs=new FileStream(currentFileName, FileMode.Create, FileAccess.Write, FileShare.None);
                 }
             }
 
@@ -890,11 +895,15 @@ namespace RDPManager
             Process prc = Process.Start(currentFileName);
             if (deleteOldRDPFiles)
             {
-                bool exited = prc.WaitForExit(10000);
-                if (!exited)
+                // waits on a worker thread, so the tray stays responsive
+                ThreadPool.QueueUserWorkItem(delegate(object state)
                 {
-                    File.Delete(currentFileName);
-                }
+                    bool exited = prc.WaitForExit(10000);
+                    if (!exited)
+                    {
+                        File.Delete(currentFileName);
+                    }
+                });
             }
         }
 
@@ -950,9 +959,9 @@ namespace RDPManager
                     catch (Exception) { }
                 }
 
-                foreach (var machineKey in recentMachines)
+                foreach (var machineKey in recentMachines.ToList())
                 {
-                    if (!recentMachines[machineKey.Key].IsManual && !recentMachines.ContainsKey(machineKey.Key))
+                    if (!recentMachines[machineKey.Key].IsManual && !Machines.ContainsKey(machineKey.Key))
                     {
                         recentMachines.Remove(machineKey.Key);
                         SaveRecent();
@@ -1021,6 +1030,10 @@ namespace RDPManager
         private static void AddFileWatcher(string fName)
         {
             FileSystemWatcher fswWatcher = new FileSystemWatcher();
+            if (uiContext == null)
+            {
+                uiContext = new WindowsFormsSynchronizationContext();
+            }
 
             if (Path.GetDirectoryName(fName) != "")
             {

@@ -177,7 +177,7 @@ namespace RDPManager
             try
             {
                 // validate port number
-                if (Convert.ToDecimal(txtPort.Text) >= 1 && Convert.ToDecimal(txtPort.Text) <= 65535)
+                if (Convert.ToInt32(txtPort.Text) >= 1 && Convert.ToInt32(txtPort.Text) <= 65535)
                     return;
             }
             catch (Exception) {}
@@ -500,6 +500,7 @@ namespace RDPManager
                 case 1: curMachine.DesktopWidth = "800"; curMachine.DesktopHeight = "600"; break;
                 case 2: curMachine.DesktopWidth = "1024"; curMachine.DesktopHeight = "768"; break;
                 case 3: curMachine.DesktopWidth = "1280"; curMachine.DesktopHeight = "1024"; break;
+                case 4: curMachine.DesktopWidth = RdpManager.DefMachine.DesktopWidth; curMachine.DesktopHeight = RdpManager.DefMachine.DesktopHeight; break;
             }
             if (RdpManager.DefMachine.DesktopWidth == curMachine.DesktopWidth)
                 curMachine.DesktopWidth = "";
@@ -533,6 +534,8 @@ namespace RDPManager
                     curMachine.ManualCred.Password = RdpManager.GetEncodedPassword(txtPass.Text);
                 curMachine.ManualCred.Domain = txtDomain.Text;
             }
+            else
+                curMachine.ManualCred = new Credentials();
         }
         #endregion
         
@@ -555,9 +558,9 @@ namespace RDPManager
                     savedMachines = (Dictionary<string, Machine>)bf.Deserialize(serializationFileStream);
 
                 }
-                catch (InvalidCastException)
+                catch (Exception)
                 {
-                    // if the file was not of the proper type, delete it and start fresh
+                    // if the file was unreadable or not of the proper type, delete it and start fresh
                     serializationFileStream.Close();
                     File.Delete(MachFileName);
                     // now we can safely create a pristine list
@@ -649,7 +652,8 @@ namespace RDPManager
             if (cbShowPassword.Checked == true)
             {
                 txtPass.UseSystemPasswordChar = false;
-                txtPass.Text = "(Password)";
+                if (txtPass.Text == "")
+                    txtPass.Text = "(Password)";
             }
             else
             {

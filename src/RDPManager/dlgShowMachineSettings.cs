@@ -67,8 +67,8 @@ namespace RDPManager
             }
             else
             {
-                // Only Enabled changes here. Checked keeps whatever the previous selection left.
                 this.cbFullScreen.Enabled = false;
+                this.cbFullScreen.Checked = false;
             }
 
             if (this.curMachine.ConnectToConsole != "")
@@ -86,6 +86,7 @@ namespace RDPManager
             else
             {
                 this.cbConsole.Enabled = false;
+                this.cbConsole.Checked = false;
             }
 
             if (this.curMachine.DisableAnims != "")
@@ -103,6 +104,7 @@ namespace RDPManager
             else
             {
                 this.cbDisAnims.Enabled = false;
+                this.cbDisAnims.Checked = false;
             }
 
             if (this.curMachine.DisableCursor != "")
@@ -120,6 +122,7 @@ namespace RDPManager
             else
             {
                 this.cbDisCursor.Enabled = false;
+                this.cbDisCursor.Checked = false;
             }
 
             if (this.curMachine.DisableWallpaper != "")
@@ -137,6 +140,7 @@ namespace RDPManager
             else
             {
                 this.cbDisWallpaper.Enabled = false;
+                this.cbDisWallpaper.Checked = false;
             }
 
             if (this.curMachine.DisableWindowDrag != "")
@@ -154,6 +158,7 @@ namespace RDPManager
             else
             {
                 this.cbDisWindowDrag.Enabled = false;
+                this.cbDisWindowDrag.Checked = false;
             }
 
             if (this.curMachine.DisableThemes != "")
@@ -171,6 +176,7 @@ namespace RDPManager
             else
             {
                 this.cbDisTheme.Enabled = false;
+                this.cbDisTheme.Checked = false;
             }
 
 
@@ -189,6 +195,7 @@ namespace RDPManager
             else
             {
                 this.cbRedirComs.Enabled = false;
+                this.cbRedirComs.Checked = false;
             }
 
             if (this.curMachine.RedirectSmartCards != "")
@@ -206,6 +213,7 @@ namespace RDPManager
             else
             {
                 this.cbRedirSmartcards.Enabled = false;
+                this.cbRedirSmartcards.Checked = false;
             }
 
             if (this.curMachine.RedirectPrinters != "")
@@ -223,6 +231,7 @@ namespace RDPManager
             else
             {
                 this.cbRedirectPrinters.Enabled = false;
+                this.cbRedirectPrinters.Checked = false;
             }
 
             if (this.curMachine.Compression != "")
@@ -240,6 +249,7 @@ namespace RDPManager
             else
             {
                 this.cbCompression.Enabled = false;
+                this.cbCompression.Checked = false;
             }
 
             if (this.curMachine.DisplayConnectionBar != "")
@@ -257,6 +267,7 @@ namespace RDPManager
             else
             {
                 this.cbConnBar.Enabled = false;
+                this.cbConnBar.Checked = false;
             }
 
             // Credentials are looked up by DisplayName, not by MachineName, so machines that share
@@ -684,13 +695,12 @@ namespace RDPManager
         }
 
         /// <summary>
-        /// This reads the global RdpManager flag and not curMachine, so the box holds the same
-        /// value for every machine. LoadControlsFromCurMach then clears it for every entry except
-        /// "Default".
+        /// This reads the global RdpManager flag and not curMachine, and shows it only against the
+        /// "Default" entry, as LoadControlsFromCurMach does; every other entry leaves it clear.
         /// </summary>
         private void cbDeleteOld_CheckedChanged(object sender, EventArgs e)
         {
-            if (RdpManager.DeleteOldRDPFiles == true)
+            if (RdpManager.DeleteOldRDPFiles == true && this.curMachine.MachineName == "Default")
             {
                 this.cbDeleteOld.Checked = true;
             }

@@ -561,6 +561,7 @@ namespace RDPManager {
         private void btnDisplayMRU_Click(object sender, EventArgs e) {
             frmDisplayMUs muDlg = new frmDisplayMUs();
             muDlg.ShowDialog();
+            muDlg.Dispose();
 
         }
 

@@ -193,6 +193,73 @@ namespace RDPManager.Tests
                 Assert.Equal("me", back.ManualCred.UserName);
                 Assert.Equal("manual.lan", Priv.Get<ComboBox>(dlg, "cbInput").Items[0]);
             }
+
+            // A truncated file is dropped and the list starts empty.
+            string file = Path.Combine(RdpManager.DataPath, "Machines.bin");
+            File.WriteAllBytes(file, File.ReadAllBytes(file).Take(40).ToArray());
+            using (dlgManualConnect dlg = new dlgManualConnect())
+            {
+                Priv.Call(dlg, "LoadList");
+                Assert.Empty(Priv.Get<Dictionary<string, Machine>>(dlg, "savedMachines"));
+                Assert.False(File.Exists(file));
+            }
+        }
+
+        [Fact]
+        public void ManualConnectSavesCustomDefaultSizeAndDefaultCredentials()
+        {
+            Tray.Reset();
+            Tray.Load(@"<RDPManager ScreenMode=""1"" DesktopWidth=""1152"" DesktopHeight=""864"" SessionBpp=""16"" AudioMode=""0"" ServerPort=""3389"" />");
+            Machine saved = new Machine();
+            saved.MachineName = saved.DisplayName = "manual.lan";
+            saved.DesktopWidth = "800";
+            saved.DesktopHeight = "600";
+            saved.ManualCred.UserName = "me";
+            using (dlgManualConnect dlg = new dlgManualConnect())
+            {
+                Priv.Call(dlg, "LoadList");
+                Priv.Get<Dictionary<string, Machine>>(dlg, "savedMachines")["manual.lan"] = saved;
+                dlg.SaveList();
+            }
+            using (dlgManualConnect dlg = new dlgManualConnect())
+            {
+                dlg.Show();
+                Priv.Get<ComboBox>(dlg, "cbInput").Text = "manual.lan";
+                Priv.Call(dlg, "cbInput_Leave", null, EventArgs.Empty);
+                ComboBox size = Priv.Get<ComboBox>(dlg, "cboWindowSize");
+                CheckBox defaultCreds = Priv.Get<CheckBox>(dlg, "cbDefaultCreds");
+                Assert.Equal(1, size.SelectedIndex);
+                Assert.False(defaultCreds.Checked);
+
+                // The fifth size is the root's own 1152x864; default credentials drop the saved ones.
+                size.SelectedIndex = 4;
+                defaultCreds.Checked = true;
+                Priv.Call(dlg, "btnOK_Click", null, EventArgs.Empty);
+                Assert.Equal(("", "", ""), (dlg.CurMachine.DesktopWidth, dlg.CurMachine.DesktopHeight, dlg.CurMachine.ManualCred.UserName));
+            }
+        }
+
+        [Fact]
+        public void ChangedConfigFileReloadsOnTheUiThread()
+        {
+            Tray.Reset();
+            Tray.Load(Config);
+            Priv.CallStatic(typeof(RdpManager), "AddFileWatcher", RdpManager.ConfigFiles[0]);
+            List<FileSystemWatcher> watchers = Priv.Get<List<FileSystemWatcher>>(typeof(RdpManager), null, "fswWatcherList");
+            try
+            {
+                File.WriteAllText(RdpManager.ConfigFiles[0], Config.Replace(@"DisplayName=""Web"" MachineName=""web.lan""", @"DisplayName=""Mail"" MachineName=""mail.lan"""));
+                // Nothing is pumped here, so a reload on the watcher's own thread would show now.
+                System.Threading.Thread.Sleep(2000);
+                Assert.Contains(RdpManager.Machines.Values, m => m.DisplayName == "Web");
+                Assert.True(Wait.Until(() => RdpManager.Machines.Values.Any(m => m.DisplayName == "Mail"), 5000));
+                Wait.Until(() => false, 1500);
+            }
+            finally
+            {
+                foreach (FileSystemWatcher w in watchers) w.Dispose();
+                watchers.Clear();
+            }
         }
 
         [Fact]

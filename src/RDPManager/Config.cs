@@ -28,8 +28,9 @@ namespace RdpManager
         private static byte[] GetKey()
         {
             if (_key != null) return _key;
-            // The key depends on machine name and user name, so a stored password only decrypts
-            // for the same user on the same computer.
+            // The key comes from the machine name, the user name and a constant, which anyone can
+            // learn; what keeps a stored password to this user is the data protection layer that
+            // Encrypt puts around the result.
             string plain = Environment.MachineName + "_" + Environment.UserName + "_RDP_MGR_2024";
             using var sha = System.Security.Cryptography.SHA256.Create();
             _key = sha.ComputeHash(Encoding.UTF8.GetBytes(plain));
@@ -50,7 +51,7 @@ namespace RdpManager
             var result = new byte[aes.IV.Length + encrypted.Length];
             Buffer.BlockCopy(aes.IV, 0, result, 0, aes.IV.Length);
             Buffer.BlockCopy(encrypted, 0, result, aes.IV.Length, encrypted.Length);
-            return Convert.ToBase64String(result);
+            return Convert.ToBase64String(System.Security.Cryptography.ProtectedData.Protect(result, null, System.Security.Cryptography.DataProtectionScope.CurrentUser));
         }
 
         public static string Decrypt(string cipherText)
@@ -59,6 +60,9 @@ namespace RdpManager
             try
             {
                 var bytes = Convert.FromBase64String(cipherText);
+                // A cipher saved before the data protection layer is read as it stands.
+                try { bytes = System.Security.Cryptography.ProtectedData.Unprotect(bytes, null, System.Security.Cryptography.DataProtectionScope.CurrentUser); }
+                catch (System.Security.Cryptography.CryptographicException) { }
                 using var aes = System.Security.Cryptography.Aes.Create();
                 aes.Key = GetKey();
                 // BlockSize is 128 bits, so the first 16 bytes of the decoded data are the IV.
@@ -71,7 +75,8 @@ namespace RdpManager
                 var decrypted = dec.TransformFinalBlock(cipher, 0, cipher.Length);
                 return Encoding.UTF8.GetString(decrypted);
             }
-            catch { return "<解密失败>"; }
+            // A cipher that cannot be decrypted gives no password, never a stand-in text.
+            catch { return ""; }
         }
     }
 
@@ -95,12 +100,14 @@ namespace RdpManager
                 {
                     var json = File.ReadAllText(ConfigPath);
                     var cfg = JsonSerializer.Deserialize<ConfigData>(json, JsonOpts);
-                    // A file that holds JSON null, or that cannot be read or parsed, is replaced
-                    // by sample data, and that sample data is saved over the file.
+                    // A file that holds JSON null is replaced by sample data, and that sample data
+                    // is saved over the file.
                     return cfg ?? NewWithSamples();
                 }
             }
-            catch { }
+            // A file that cannot be read or parsed is left as it is, and the error goes to the
+            // caller.
+            catch when (!File.Exists(ConfigPath)) { }
             return NewWithSamples();
         }
 
@@ -193,6 +200,45 @@ namespace RdpManager
                 return true;
             }
             catch { return false; }
+        }
+
+        /// <summary>
+        /// The rule that ssh's StrictHostKeyChecking=accept-new keeps, on the same
+        /// ~/.ssh/known_hosts: a host that has keys of this type stored must offer one of them, and
+        /// a host with none has its key stored on first contact. key is the server's public key
+        /// blob, which begins with its type name.
+        /// </summary>
+        public static bool CheckHostKey(string host, int port, byte[] key)
+        {
+            var name = port == 22 ? host : $"[{host}]:{port}";
+            var type = Encoding.ASCII.GetString(key, 4, key[3] | key[2] << 8);
+            var blob = Convert.ToBase64String(key);
+            var file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".ssh", "known_hosts");
+            bool known = false;
+            foreach (var line in File.Exists(file) ? File.ReadAllLines(file) : new string[0])
+            {
+                var f = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                if (f.Length < 3 || f[1] != type || !HostMatches(f[0], name)) continue;
+                if (f[2] == blob) return true;
+                known = true;
+            }
+            if (known) return false;
+            Directory.CreateDirectory(Path.GetDirectoryName(file)!);
+            File.AppendAllText(file, $"{name} {type} {blob}\n");
+            return true;
+        }
+
+        /// <summary>A host field is a comma list of names, or |1|salt|hash, an HMAC-SHA1 of the name.</summary>
+        private static bool HostMatches(string field, string name)
+        {
+            var hashed = field.Split('|');
+            if (!field.StartsWith("|1|") || hashed.Length != 4) return field.Split(',').Contains(name);
+            try
+            {
+                using var hmac = new System.Security.Cryptography.HMACSHA1(Convert.FromBase64String(hashed[2]));
+                return Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(name))) == hashed[3];
+            }
+            catch (FormatException) { return false; }
         }
 
         private static void ExecHidden(string file, params string[] args)

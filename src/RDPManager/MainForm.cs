@@ -27,6 +27,7 @@ namespace RdpManager
         private Button _btnExport = null!;
         private Button _btnImport = null!;
         private Panel _toolPanel = null!;
+        private ContextMenuStrip? _rowMenu;
 
         [System.Runtime.InteropServices.DllImport("dwmapi.dll")]
         private static extern int DwmSetWindowAttribute(IntPtr hwnd, int attr, ref int attrValue, int attrSize);
@@ -118,7 +119,8 @@ namespace RdpManager
             };
             _autoTimer.Tick += async (_, _) =>
             {
-                await BatchCheck();
+                // A check that is still running keeps the button disabled; the tick then waits for the next one.
+                if (_btnCheck.Enabled) await BatchCheck();
             };
 
             _toolPanel.Controls.AddRange(new Control[] { _btnAdd, _btnEdit, _btnDelete, Sep(),
@@ -215,7 +217,13 @@ namespace RdpManager
 
         private void LoadData()
         {
-            _config = ConfigHelper.Load();
+            try { _config = ConfigHelper.Load(); }
+            catch (Exception ex)
+            {
+                // The file is left as it is; nothing is saved over it.
+                MsgBox("加载失败: " + ex.Message);
+                Environment.Exit(1);
+            }
             RefreshGroups();
             RefreshGrid();
             SetStatus($"已加载 {_config.Connections.Count} 条记录");
@@ -274,7 +282,9 @@ namespace RdpManager
             var conn = _dgv.Rows[e.RowIndex].Tag as ConnectionInfo;
             if (conn == null) return;
 
-            var menu = new ContextMenuStrip();
+            // The menu of the last right click is released when a new one is made.
+            _rowMenu?.Dispose();
+            var menu = _rowMenu = new ContextMenuStrip();
             if (conn.ConnectionType == "SSH")
             {
                 menu.Items.Add("🐧 SSH 终端", null, (_, _) => OpenSshTerminal(conn));
@@ -454,16 +464,18 @@ namespace RdpManager
             {
                 if (_dgv.Rows[i].Tag is ConnectionInfo conn)
                 {
-                    var (alive, pOpen) = await NetworkHelper.CheckHost(conn.Host, conn.Port, 2000);
+                    // The cell is taken before the wait, since the grid may be rebuilt meanwhile.
                     var cell = _dgv.Rows[i].Cells["colStatus"];
+                    var (alive, pOpen) = await NetworkHelper.CheckHost(conn.Host, conn.Port, 2000);
                     if (pOpen) { cell.Value = "🟢 在线"; cell.Style.ForeColor = Color.Green; portOpen++; }
                     else if (alive) { cell.Value = "🟡 端口未开"; cell.Style.ForeColor = Color.Orange; online++; }
                     else { cell.Value = "🔴 离线"; cell.Style.ForeColor = Color.Red; offline++; }
                 }
 
                 // Progress is a percentage of rows done. For example, with 3 rows the values are
-                // 33, 66 and 100. Math.Max prevents division by zero.
-                _progressBar.Value = (i + 1) * 100 / Math.Max(_dgv.RowCount, 1);
+                // 33, 66 and 100. Math.Max prevents division by zero, and Math.Min a value past 100
+                // when the grid was rebuilt with fewer rows.
+                _progressBar.Value = Math.Min((i + 1) * 100 / Math.Max(_dgv.RowCount, 1), 100);
             }
 
             SetStatus($"检测完成: 🟢{portOpen} 在线 | 🟡{online} Ping通 | 🔴{offline} 离线");

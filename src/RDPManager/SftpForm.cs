@@ -80,6 +80,7 @@ namespace RdpManager
                 SetStatus($"⏳ 连接到 {_conn.Host}:{_conn.Port} ...", Color.Gray);
                 _client = new SftpClient(new Renci.SshNet.ConnectionInfo(_conn.Host, _conn.Port, _conn.Username,
                     new PasswordAuthenticationMethod(_conn.Username, password)) { Timeout = TimeSpan.FromSeconds(10) });
+                _client.HostKeyReceived += (_, e) => e.CanTrust = NetworkHelper.CheckHostKey(_conn.Host, _conn.Port, e.HostKey);
                 await Task.Run(() => _client.Connect());
                 await ListAsync(_client.WorkingDirectory);
             }

@@ -21,6 +21,7 @@ namespace RdpManager
         private SshClient _client;
         private ShellStream _shell;
         private CancellationTokenSource _cts;
+        private ContextMenuStrip _cmdMenu;
 
         public SshTerminalForm(ConnectionInfo conn)
         {
@@ -171,7 +172,9 @@ namespace RdpManager
 
         private void ShowCmdMenu(Button btn)
         {
-            var menu = new ContextMenuStrip();
+            // The menu of the last click is released when a new one is made.
+            _cmdMenu?.Dispose();
+            var menu = _cmdMenu = new ContextMenuStrip();
             var cmds = new[]
             {
                 new[]{"📁 文件操作", "ls -la", "cd ..", "pwd", "mkdir test", "rm -rf ", "cp -a ", "mv ", "chmod 755 ", "chown user:group "},
@@ -221,6 +224,7 @@ namespace RdpManager
                 var connInfo = new Renci.SshNet.ConnectionInfo(_conn.Host, _conn.Port, _conn.Username, authMethod);
                 _client = new SshClient(connInfo);
                 _client.ConnectionInfo.Timeout = TimeSpan.FromSeconds(10);
+                _client.HostKeyReceived += (_, e) => e.CanTrust = NetworkHelper.CheckHostKey(_conn.Host, _conn.Port, e.HostKey);
 
                 // Connect blocks, so it runs on a worker thread to keep the UI responsive. The
                 // 10-second timeout set above limits how long it can wait.
@@ -264,6 +268,13 @@ namespace RdpManager
                         // across two reads shows as replacement characters.
                         string output = Encoding.UTF8.GetString(buffer, 0, read);
                         AppendText(output, Color.FromArgb(200, 200, 200));
+                    }
+                    else
+                    {
+                        // Zero bytes: the remote shell has ended.
+                        _lblStatus.Text = "🔴 已断开";
+                        _lblStatus.ForeColor = Color.Red;
+                        break;
                     }
                 }
             }

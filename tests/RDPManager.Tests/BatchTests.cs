@@ -74,7 +74,46 @@ namespace RdpManager.Tests
                 Priv.Get<TextBox>(form, "_txtInput").Text = "echo sum=$((6*7))";
                 Priv.Call(form, "SendCommandAsync");
                 WaitFor(() => output.Text.Contains("sum=42"));
+
+                // The shell's end stops the reader and shows the session as closed.
+                Priv.Get<TextBox>(form, "_txtInput").Text = "exit";
+                Priv.Call(form, "SendCommandAsync");
+                WaitFor(() => Priv.Get<Label>(form, "_lblStatus").Text == "🔴 已断开");
             }
+        }
+
+        [Fact]
+        public void SshAndSftpRefuseAChangedHostKey()
+        {
+            using (var first = new SshTerminalForm(Ssh("Rdp-test-1")))
+            {
+                first.Show();
+                WaitFor(() => Priv.Get<RichTextBox>(first, "_txtOutput").Text.Contains("已连接"));
+            }
+            string file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".ssh", "known_hosts");
+            string stored = File.ReadAllText(file);
+            var line = stored.Split('\n').Single(l => l.StartsWith("[127.0.0.1]:2222 "));
+            var blob = Convert.FromBase64String(line.Split(' ')[2]);
+            blob[blob.Length - 1] ^= 1;
+            File.WriteAllText(file, stored.Replace(line, line.Split(' ')[0] + " " + line.Split(' ')[1] + " " + Convert.ToBase64String(blob)));
+            try
+            {
+                using (var form = new SshTerminalForm(Ssh("Rdp-test-1")))
+                {
+                    form.Show();
+                    var output = Priv.Get<RichTextBox>(form, "_txtOutput");
+                    WaitFor(() => output.Text.Contains("连接失败"));
+                    Assert.DoesNotContain("已连接", output.Text);
+                }
+                using (var form = new SftpForm(Ssh("Rdp-test-1")))
+                {
+                    form.Show();
+                    var status = Priv.Get<Label>(form, "_lblStatus");
+                    WaitFor(() => status.Text.StartsWith("❌", StringComparison.Ordinal));
+                    Assert.StartsWith("❌ 连接失败", status.Text, StringComparison.Ordinal);
+                }
+            }
+            finally { File.WriteAllText(file, stored); }
         }
 
         [Fact]
@@ -148,6 +187,27 @@ namespace RdpManager.Tests
                 Assert.Equal(3, grid.Rows.Count);
                 Priv.Get<ComboBox>(form, "_cbGroup").SelectedItem = "Lab";
                 Assert.Equal(new[] { "a", "c" }, grid.Rows.Cast<DataGridViewRow>().Select(r => ((ConnectionInfo)r.Tag).Name));
+            }
+        }
+
+        [Fact]
+        public void BatchCheckSurvivesTheGridRebuiltMeanwhile()
+        {
+            // 192.0.2.1 stays unanswered inside the tests' namespace, so its check waits out the timeout.
+            var cfg = new ConfigData();
+            cfg.Connections.Add(new ConnectionInfo { Name = "a", Host = "127.0.0.1", Group = "A" });
+            cfg.Connections.Add(new ConnectionInfo { Name = "b", Host = "192.0.2.1", Group = "B" });
+            ConfigHelper.Save(cfg);
+            using (var form = new MainForm())
+            {
+                form.Show();
+                var grid = Priv.Get<DataGridView>(form, "_dgv");
+                var check = (System.Threading.Tasks.Task)Priv.Call(form, "BatchCheck");
+                WaitFor(() => !((string)grid.Rows[0].Cells["colStatus"].Value).StartsWith("⏳", StringComparison.Ordinal));
+                Priv.Get<ComboBox>(form, "_cbGroup").SelectedItem = "A";
+                WaitFor(() => check.IsCompleted);
+                Assert.Equal(System.Threading.Tasks.TaskStatus.RanToCompletion, check.Status);
+                Assert.True(Priv.Get<Button>(form, "_btnCheck").Enabled);
             }
         }
     }

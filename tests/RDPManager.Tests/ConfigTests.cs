@@ -33,15 +33,23 @@ namespace RdpManager.Tests
 
         [Theory]
         [InlineData(null)]
-        [InlineData("{ not json")]
         [InlineData("null")]
-        public void MissingBadOrNullFileGivesSamplesAndWritesThem(string content)
+        public void MissingOrNullFileGivesSamplesAndWritesThem(string content)
         {
             if (File.Exists(ConfigPath)) File.Delete(ConfigPath);
             if (content != null) { Directory.CreateDirectory(ConfigDir); File.WriteAllText(ConfigPath, content); }
 
             Assert.Equal(3, ConfigHelper.Load().Connections.Count);
             Assert.Equal(3, ConfigHelper.Load().Connections.Count(c => c.Desc == "示例数据"));
+        }
+
+        [Fact]
+        public void UnreadableFileIsReportedAndKept()
+        {
+            Directory.CreateDirectory(ConfigDir);
+            File.WriteAllText(ConfigPath, "{ not json");
+            Assert.ThrowsAny<System.Text.Json.JsonException>(() => ConfigHelper.Load());
+            Assert.Equal("{ not json", File.ReadAllText(ConfigPath));
         }
 
         [Fact]
@@ -60,8 +68,10 @@ namespace RdpManager.Tests
             var one = CryptoHelper.Encrypt("密码 p@ss");
             Assert.Equal("密码 p@ss", CryptoHelper.Decrypt(one));
             Assert.NotEqual(one, CryptoHelper.Encrypt("密码 p@ss"));
-            Assert.Equal("<解密失败>", CryptoHelper.Decrypt("not base64!"));
-            Assert.Equal("<解密失败>", CryptoHelper.Decrypt(Convert.ToBase64String(new byte[40])));
+            // Kept under the data protection API's user scope.
+            System.Security.Cryptography.ProtectedData.Unprotect(Convert.FromBase64String(one), null, System.Security.Cryptography.DataProtectionScope.CurrentUser);
+            Assert.Equal("", CryptoHelper.Decrypt("not base64!"));
+            Assert.Equal("", CryptoHelper.Decrypt(Convert.ToBase64String(new byte[40])));
         }
 
         [Fact]
@@ -129,7 +139,9 @@ namespace RdpManager.Tests
             Assert.Contains("mstsc| username:s:ops", log);
             Assert.Contains("mstsc| domain:s:LAN", log);
 
+            // A cipher that cannot be decrypted stores no credential.
             var noPass = Entry("b", "");
+            noPass.CipherPwd = "AAAA";
             noPass.Domain = "";
             log = RunWithStubs(noPass, 8);
             Assert.Equal("mstsc " + rdp, log[0]);

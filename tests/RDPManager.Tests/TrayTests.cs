@@ -33,6 +33,17 @@ namespace RDPManager.Tests
             return File.ReadAllLines(file).ToDictionary(l => l.Substring(0, l.LastIndexOf(':')), l => l.Substring(l.LastIndexOf(':') + 1));
         }
 
+        /// <summary>Stores the machine in Manual Connect's saved list, as its OK button does.</summary>
+        static void SaveManual(Machine saved)
+        {
+            using (dlgManualConnect dlg = new dlgManualConnect())
+            {
+                Priv.Call(dlg, "LoadList");
+                Priv.Get<Dictionary<string, Machine>>(dlg, "savedMachines")[saved.MachineName] = saved;
+                dlg.SaveList();
+            }
+        }
+
         static string Decode(string hex)
         {
             byte[] bytes = Enumerable.Range(0, hex.Length / 2).Select(i => Convert.ToByte(hex.Substring(i * 2, 2), 16)).ToArray();
@@ -179,12 +190,7 @@ namespace RDPManager.Tests
             saved.MachineName = "manual.lan";
             saved.ServerPort = "3391";
             saved.ManualCred.UserName = "me";
-            using (dlgManualConnect dlg = new dlgManualConnect())
-            {
-                Priv.Call(dlg, "LoadList");
-                Priv.Get<Dictionary<string, Machine>>(dlg, "savedMachines")["manual.lan"] = saved;
-                dlg.SaveList();
-            }
+            SaveManual(saved);
             using (dlgManualConnect dlg = new dlgManualConnect())
             {
                 Priv.Call(dlg, "LoadList");
@@ -215,12 +221,7 @@ namespace RDPManager.Tests
             saved.DesktopWidth = "800";
             saved.DesktopHeight = "600";
             saved.ManualCred.UserName = "me";
-            using (dlgManualConnect dlg = new dlgManualConnect())
-            {
-                Priv.Call(dlg, "LoadList");
-                Priv.Get<Dictionary<string, Machine>>(dlg, "savedMachines")["manual.lan"] = saved;
-                dlg.SaveList();
-            }
+            SaveManual(saved);
             using (dlgManualConnect dlg = new dlgManualConnect())
             {
                 dlg.Show();

@@ -895,14 +895,19 @@ namespace RDPManager
             Process prc = Process.Start(currentFileName);
             if (deleteOldRDPFiles)
             {
-                // waits on a worker thread, so the tray stays responsive
+                // waits on a worker thread, so the tray stays responsive; an error there would end
+                // the program, so a file that can't be deleted just stays
                 ThreadPool.QueueUserWorkItem(delegate(object state)
                 {
-                    bool exited = prc.WaitForExit(10000);
-                    if (!exited)
+                    try
                     {
-                        File.Delete(currentFileName);
+                        bool exited = prc.WaitForExit(10000);
+                        if (!exited)
+                        {
+                            File.Delete(currentFileName);
+                        }
                     }
+                    catch (Exception) { }
                 });
             }
         }

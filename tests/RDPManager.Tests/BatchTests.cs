@@ -92,10 +92,10 @@ namespace RdpManager.Tests
             }
             string file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".ssh", "known_hosts");
             string stored = File.ReadAllText(file);
-            var line = stored.Split('\n').Single(l => l.StartsWith("[127.0.0.1]:2222 "));
-            var blob = Convert.FromBase64String(line.Split(' ')[2]);
+            var fields = stored.Split('\n').Single(l => l.StartsWith("[127.0.0.1]:2222 ")).Split(' ');
+            var blob = Convert.FromBase64String(fields[2]);
             blob[blob.Length - 1] ^= 1;
-            File.WriteAllText(file, stored.Replace(line, line.Split(' ')[0] + " " + line.Split(' ')[1] + " " + Convert.ToBase64String(blob)));
+            File.WriteAllText(file, stored.Replace(fields[2], Convert.ToBase64String(blob)));
             try
             {
                 using (var form = new SshTerminalForm(Ssh("Rdp-test-1")))

@@ -23,6 +23,9 @@ namespace RDPManager.Tests
   <RDPMultiConnection DisplayName=""All Lab"" GroupName=""Lab"" />
 </RDPManager>";
 
+        /// <summary>Config with Web replaced by Mail, as an edit of the loaded file.</summary>
+        static readonly string MailConfig = Config.Replace(@"DisplayName=""Web"" MachineName=""web.lan""", @"DisplayName=""Mail"" MachineName=""mail.lan""");
+
         static Machine Named(string name) => RdpManager.Machines.Values.Single(m => m.DisplayName == name);
 
         static Dictionary<string, string> Connect(Machine mach)
@@ -130,7 +133,7 @@ namespace RDPManager.Tests
         {
             Tray.Reset();
             Tray.Load(Config);
-            File.WriteAllText(RdpManager.ConfigFiles[0], Config.Replace(@"DisplayName=""Web"" MachineName=""web.lan""", @"DisplayName=""Mail"" MachineName=""mail.lan"""));
+            File.WriteAllText(RdpManager.ConfigFiles[0], MailConfig);
             RdpManager.reloadConfig();
 
             Assert.Equal("mail.lan", Named("Mail").MachineName);
@@ -249,7 +252,7 @@ namespace RDPManager.Tests
             List<FileSystemWatcher> watchers = Priv.Get<List<FileSystemWatcher>>(typeof(RdpManager), null, "fswWatcherList");
             try
             {
-                File.WriteAllText(RdpManager.ConfigFiles[0], Config.Replace(@"DisplayName=""Web"" MachineName=""web.lan""", @"DisplayName=""Mail"" MachineName=""mail.lan"""));
+                File.WriteAllText(RdpManager.ConfigFiles[0], MailConfig);
                 // Nothing is pumped here, so a reload on the watcher's own thread would show now.
                 System.Threading.Thread.Sleep(2000);
                 Assert.Contains(RdpManager.Machines.Values, m => m.DisplayName == "Web");

@@ -273,13 +273,13 @@ namespace RdpManager
                     return true;
                 }
 
-                var pwd2 = conn.GetPlainPassword();
-                if (!string.IsNullOrEmpty(pwd2) && !string.IsNullOrEmpty(conn.Username))
+                var password = conn.GetPlainPassword();
+                if (!string.IsNullOrEmpty(password) && !string.IsNullOrEmpty(conn.Username))
                 {
                     // The old TERMSRV entry is removed first so the new user and password replace
                     // it.
                     ExecHidden("cmdkey", "/delete:TERMSRV/" + conn.Host);
-                    ExecHidden("cmdkey", $"/generic:TERMSRV/{conn.Host}", $"/user:{conn.Username}", $"/pass:{pwd2}");
+                    ExecHidden("cmdkey", $"/generic:TERMSRV/{conn.Host}", $"/user:{conn.Username}", $"/pass:{password}");
                     // The short sleep gives cmdkey time to finish before mstsc looks for the
                     // credential.
                     System.Threading.Thread.Sleep(500);

@@ -338,7 +338,7 @@ namespace RDPManager
             set { recentMaxCount = value; }
         }
 
-        public static Dictionary<int, int> MostedUsedMachines
+        public static Dictionary<int, int> MostUsedMachines
         {
             get { return MUs; }
             set { MUs = value; }
@@ -1156,7 +1156,7 @@ namespace RDPManager
         static void VersionCheck()
         {
             string newVer = "";
-            string downloadhURL = "";
+            string downloadURL = "";
             try
             {
                 XmlDocument xmlDoc = new XmlDocument();
@@ -1167,7 +1167,7 @@ namespace RDPManager
                     switch (element.Name)
                     {
                         case "CurrentVersion": { newVer = element.Attributes[0].Value; break; }
-                        case "DownloadURL": { downloadhURL = element.Attributes[0].Value; break; }
+                        case "DownloadURL": { downloadURL = element.Attributes[0].Value; break; }
                     }
                 }
 
@@ -1176,7 +1176,7 @@ namespace RDPManager
                     frmVersionChk vDiag = new frmVersionChk();
                     vDiag.OldVer = version;
                     vDiag.NewVer = newVer;
-                    vDiag.DownloadURL = downloadhURL;
+                    vDiag.DownloadURL = downloadURL;
                     vDiag.Show();
                 }
             }

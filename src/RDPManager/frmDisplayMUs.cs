@@ -59,7 +59,7 @@ namespace RDPManager {
 
         private void frmDisplayMUs_Load(object sender, EventArgs e) {
             this.lvMUs.Items.Clear();
-            foreach (KeyValuePair<int, int> MU in RdpManager.MostedUsedMachines.OrderByDescending(MUKey => MUKey.Value)) {
+            foreach (KeyValuePair<int, int> MU in RdpManager.MostUsedMachines.OrderByDescending(MUKey => MUKey.Value)) {
                 if (RdpManager.Machines.ContainsKey(MU.Key)) {
                     ListViewItem item = new ListViewItem(RdpManager.Machines[MU.Key].DisplayName);
                     item.SubItems.Add(MU.Value.ToString());

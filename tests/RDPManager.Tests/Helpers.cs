@@ -110,7 +110,7 @@ namespace RDPManager.Tests
             File.WriteAllText(dir + "/Passwords.bin", "");
             RdpManager.SaveCreds();
             RdpManager.RecentMachines = new Dictionary<int, Machine>();
-            RdpManager.MostedUsedMachines = new Dictionary<int, int>();
+            RdpManager.MostUsedMachines = new Dictionary<int, int>();
             return dir;
         }
 

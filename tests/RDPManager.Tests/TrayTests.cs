@@ -103,7 +103,7 @@ namespace RDPManager.Tests
             Tray.RunAndWait(dir, () => Priv.CallStatic(typeof(RdpManager), "Connect", Named("Tool")), "tool.out");
             Assert.Equal("ran", File.ReadAllText(Path.Combine(dir, "tool.out")).Trim());
             Assert.False(File.Exists(Path.Combine(dir, "Tool.rdp")));
-            Assert.Equal(1, RdpManager.MostedUsedMachines[Named("Tool").GetHashCode()]);
+            Assert.Equal(1, RdpManager.MostUsedMachines[Named("Tool").GetHashCode()]);
         }
 
         [Fact]
@@ -150,8 +150,8 @@ namespace RDPManager.Tests
             Tray.Reset();
             Tray.Load(Config);
             RdpManager.MUMaxCount = 1;
-            RdpManager.MostedUsedMachines[Named("Web").GetHashCode()] = 5;
-            RdpManager.MostedUsedMachines[Named("Db").GetHashCode()] = 1;
+            RdpManager.MostUsedMachines[Named("Web").GetHashCode()] = 5;
+            RdpManager.MostUsedMachines[Named("Db").GetHashCode()] = 1;
 
             Machine[] machs = new[] { "Web", "Db", "Tool", "Lab1" }.Select(Named).ToArray();
             Assert.True(RdpManager.TestMUs(machs[0]));
@@ -339,9 +339,9 @@ namespace RDPManager.Tests
         {
             Tray.Reset();
             Tray.Load(Config);
-            RdpManager.MostedUsedMachines[Named("Web").GetHashCode()] = 2;
-            RdpManager.MostedUsedMachines[Named("Db").GetHashCode()] = 7;
-            RdpManager.MostedUsedMachines[12345] = 9;
+            RdpManager.MostUsedMachines[Named("Web").GetHashCode()] = 2;
+            RdpManager.MostUsedMachines[Named("Db").GetHashCode()] = 7;
+            RdpManager.MostUsedMachines[12345] = 9;
             using (frmDisplayMUs form = new frmDisplayMUs())
             {
                 form.Show();
@@ -349,7 +349,7 @@ namespace RDPManager.Tests
                 Assert.Equal(new[] { "Db:7", "Web:2" }, list.Items.Cast<ListViewItem>().Select(i => i.Text + ":" + i.SubItems[1].Text));
                 Priv.Click(form, "btnReset");
                 Assert.Empty(list.Items);
-                Assert.Empty(RdpManager.MostedUsedMachines);
+                Assert.Empty(RdpManager.MostUsedMachines);
             }
         }
 

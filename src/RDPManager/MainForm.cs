@@ -1,4 +1,3 @@
-using RdpManager;
 using System.Net.Sockets;
 using System.Text.Json;
 
@@ -87,7 +86,7 @@ namespace RdpManager
                 Padding = new Padding(4), AutoSize = true };
             _chkSelectAll.CheckedChanged += (_, _) =>
             {
-                foreach (DataGridViewRow row in _dgv?.Rows!)
+                foreach (DataGridViewRow row in _dgv.Rows)
                     if (row.Cells["colCheck"] is DataGridViewCheckBoxCell c) c.Value = _chkSelectAll.Checked;
             };
 

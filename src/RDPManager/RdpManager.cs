@@ -266,7 +266,6 @@ namespace RDPManager
         static void editConfig_Click(Object sender, EventArgs e)
         {
             string file = ((MenuItem)sender).Tag as string;
-            Process prc = new Process();
             Process.Start("notepad.exe", "\"" + file + "\"");
         }
 
@@ -932,7 +931,7 @@ namespace RDPManager
                         int MUcounter = 0;
                         List<KeyValuePair<int, int>> topMUs = new List<KeyValuePair<int, int>>();
 
-                        var MUMach = MUs.OrderByDescending(MUKey => MUKey.Value).Select(MUKey => new KeyValuePair<int,int>(MUKey.Key, MUKey.Value));
+                        var MUMach = MUs.OrderByDescending(MUKey => MUKey.Value);
                         foreach (KeyValuePair<int, int> MUKey in MUMach)
                         {
                             if (MUcounter++ >= muMaxCount)
@@ -942,7 +941,7 @@ namespace RDPManager
                             topMUs.Add(MUKey);
                         }
 
-                        var orderMUMach = topMUs.OrderBy(MUKey => MUKey.Value).Select(MUKey => new KeyValuePair<int, int>(MUKey.Key, MUKey.Value));
+                        var orderMUMach = topMUs.OrderBy(MUKey => MUKey.Value);
                         foreach (KeyValuePair<int, int> MUKey in orderMUMach)
                         {
                             if (!Machines.ContainsKey(MUKey.Key))
@@ -1276,8 +1275,7 @@ namespace RDPManager
 
            var tmpDict = recentMachines.ToList();
            recentMachines.Clear();
-           KeyValuePair<int, Machine> castKVP = new KeyValuePair<int, Machine>(machineToAdd.GetHashCode(), machineToAdd);
-           tmpDict.Add(castKVP);
+           tmpDict.Add(new KeyValuePair<int, Machine>(machineToAdd.GetHashCode(), machineToAdd));
 
            while (tmpDict.Count > recentMaxCount)
            {
@@ -1459,9 +1457,7 @@ namespace RDPManager
         {
             int MUcounter = 0;
 
-            List<KeyValuePair<int, int>> topMUs = new List<KeyValuePair<int, int>>();
-
-            var MUMach = MUs.OrderByDescending(MUKey => MUKey.Value).Select(MUKey => new KeyValuePair<int, int>(MUKey.Key, MUKey.Value));
+            var MUMach = MUs.OrderByDescending(MUKey => MUKey.Value);
             foreach (KeyValuePair<int, int> MUKey in MUMach)
             {
                 if (MUcounter++ >= muMaxCount)

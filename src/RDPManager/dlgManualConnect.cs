@@ -72,8 +72,7 @@ namespace RDPManager
                 SaveList();
             }
             // flag manual connection
-            string newName = cbInput.Text.Trim() + "  (m)";
-            curMachine.DisplayName = newName;
+            curMachine.DisplayName = cbInput.Text.Trim() + "  (m)";
             DialogResult = DialogResult.OK;
             Close();
         }
@@ -493,8 +492,7 @@ namespace RDPManager
                 curMachine.ServerPort = "";
 
             // window size
-            int width = cboWindowSize.SelectedIndex;
-            switch (width)
+            switch (cboWindowSize.SelectedIndex)
             {
                 case 0: curMachine.DesktopWidth = "640"; curMachine.DesktopHeight = "480"; break;
                 case 1: curMachine.DesktopWidth = "800"; curMachine.DesktopHeight = "600"; break;

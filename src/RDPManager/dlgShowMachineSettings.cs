@@ -278,12 +278,12 @@ namespace RDPManager
                 {
                     // The domain, when present, is shown as the prefix, for example "LAB" and
                     // "admin" give "LAB\admin".
-                    this.txtUserName.Text = "" + RdpManager.CurCredentials[this.curMachine.DisplayName].Domain +
+                    this.txtUserName.Text = RdpManager.CurCredentials[this.curMachine.DisplayName].Domain +
                         "\\" + RdpManager.CurCredentials[this.curMachine.DisplayName].UserName;
                 }
                 else
                 {
-                    this.txtUserName.Text = "" + RdpManager.CurCredentials[this.curMachine.DisplayName].UserName;
+                    this.txtUserName.Text = RdpManager.CurCredentials[this.curMachine.DisplayName].UserName;
                 }
                 this.txtUserName.Enabled = true;
                 this.lblUserName.Enabled = true;
@@ -344,7 +344,7 @@ namespace RDPManager
 
             if (this.curMachine.SessionBpp != "")
             {
-                this.txtColors.Text = "" + this.curMachine.SessionBpp;
+                this.txtColors.Text = this.curMachine.SessionBpp;
                 this.txtColors.Enabled = true;
                 this.lblColors.Enabled = true;
             }
@@ -359,7 +359,7 @@ namespace RDPManager
             // "1024x768". An empty height would give "1024x".
             if (this.curMachine.DesktopWidth != "")
             {
-                this.txtWindowSize.Text = "" + this.curMachine.DesktopWidth + "x" + this.curMachine.DesktopHeight;
+                this.txtWindowSize.Text = this.curMachine.DesktopWidth + "x" + this.curMachine.DesktopHeight;
                 this.txtWindowSize.Enabled = true;
                 this.lblWindowSize.Enabled = true;
             }
@@ -435,7 +435,7 @@ namespace RDPManager
             {
                 // The arguments are joined after a single space. An empty CmdArgs leaves a
                 // trailing space, and CmdArgs is not shown at all when CmdLine is empty.
-                this.txtCmdLine.Text = "" + this.curMachine.CmdLine + " " + this.curMachine.CmdArgs;
+                this.txtCmdLine.Text = this.curMachine.CmdLine + " " + this.curMachine.CmdArgs;
                 this.txtCmdLine.Enabled = true;
                 this.lblCmdLine.Enabled = true;
             }
@@ -448,7 +448,7 @@ namespace RDPManager
 
             if (this.curMachine.DrivesToRedirect != "")
             {
-                this.txtDrivesToRedirect.Text = "" + this.curMachine.DrivesToRedirect;
+                this.txtDrivesToRedirect.Text = this.curMachine.DrivesToRedirect;
                 this.txtDrivesToRedirect.Enabled = true;
                 this.lblDrivesToRedirect.Enabled = true;
             }
@@ -479,9 +479,8 @@ namespace RDPManager
             // The entry with key 0 always goes first, whatever its name, so the default settings
             // sit at the top above the sorted list.
             this.lbMachines.Items.Add(RdpManager.Machines[0]);
-            // Entries are sorted by DisplayName. The projection into new KeyValuePairs keeps the
-            // same key and value.
-            foreach (KeyValuePair<int, Machine> KVP in RdpManager.Machines.OrderBy(MachKey => MachKey.Value.DisplayName).Select(MachKey => new KeyValuePair<int, Machine>(MachKey.Key, MachKey.Value)))
+            // Entries are sorted by DisplayName.
+            foreach (KeyValuePair<int, Machine> KVP in RdpManager.Machines.OrderBy(MachKey => MachKey.Value.DisplayName))
             {
                 // The filter works by MachineName and not by key. The entry with key 0 is
                 // therefore shown only once when its MachineName is "Default".

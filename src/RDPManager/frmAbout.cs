@@ -473,8 +473,7 @@ namespace RDPManager {
                     shortcut.Description = "Launch RDP Manager";
                     // The executable path is wrapped in quotes so that a path containing spaces
                     // stays one target.
-                    string param = string.Format("\"{0}\"", Application.ExecutablePath);
-                    shortcut.Path = param;
+                    shortcut.Path = string.Format("\"{0}\"", Application.ExecutablePath);
                     shortcut.IconPath = Application.ExecutablePath;
                     shortcut.IconIndex = 0;
                     if (MessageBox.Show("Do you want to set the configuration files RDPManager is currently using as arguments?", "RDPManager Start Menu Shortcut", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes) {

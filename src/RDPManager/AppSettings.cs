@@ -15,8 +15,7 @@ namespace RdpManager
 
         public AppSettings()
         {
-            // Same text as ResolutionFit, so a fresh settings object means fit to window.
-            Resolution = "适应窗口";
+            Resolution = ResolutionFit;
             ColorDepth = 32;
             AudioMode = 0;
             ShareClipboard = true;

@@ -96,7 +96,7 @@ namespace RdpManager
             btnCmds.Click += (_, _) => ShowCmdMenu(btnCmds);
             bottomPanel.Controls.Add(btnCmds);
 
-            // ★ 输入框可拖动调高
+            // 输入框可拖动调高
             _txtInput = new TextBox
             {
                 Font = new Font("Consolas", 10f),
@@ -125,7 +125,7 @@ namespace RdpManager
             btnSend.Click += async (_, _) => await SendCommandAsync();
             bottomPanel.Controls.Add(btnSend);
 
-            // ★ 垂直布局：输入框在上，按钮行在下
+            // 垂直布局：输入框在上，按钮行在下
             void LayoutBottom()
             {
                 // The input box is never treated as shorter than 24 px, so the button row is
